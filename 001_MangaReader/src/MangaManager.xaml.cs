@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -182,9 +183,9 @@ namespace MangaReader
             var folderdialog = new System.Windows.Forms.FolderBrowserDialog();
             if (folderdialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                // The first file in the chosen folder becomes the cover. A folder with no files
-                // makes the [0] index throw.
-                var s = Directory.GetFiles(folderdialog.SelectedPath)[0];
+                // The first file in the chosen folder or anywhere below it becomes the cover. A
+                // folder with no files at all makes First throw.
+                var s = Directory.EnumerateFiles(folderdialog.SelectedPath, "*", SearchOption.AllDirectories).First();
                 // This entry is never added to state.Projects, so it is not saved.
                 reader = new Reader(new Manga(folderdialog.SelectedPath, "Temp", "", s));
                 if (!reader.IsReady) return;

@@ -40,7 +40,12 @@ namespace MangaReader
                     IsReady = (bool)dialogResult;
                     if (IsReady == false) return;
                     index = volumeChapter.volComboBox.SelectedIndex;
-                    mangaFiles = manga.GetVolumeFiles(index);
+                    // A chosen chapter is read alone; "All chapters", or no chapter, reads the
+                    // whole volume.
+                    int chapter = volumeChapter.chapComboBox.SelectedIndex;
+                    if (chapter >= 0 && chapter < manga.ProjectFolder.Subfolders[index].Subfolders.Count)
+                        mangaFiles = manga.GetChapterFiles(index, chapter);
+                    else mangaFiles = manga.GetVolumeFiles(index);
                 }
                 else
                 {

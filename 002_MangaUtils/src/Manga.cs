@@ -52,6 +52,11 @@ namespace MangaUtils
             }
             return list;
         }
+        public List<Image> GetChapterFiles(int volumeNumber, int chapterNumber)
+        {
+            string chapterPath = ProjectFolder.Subfolders[volumeNumber].Subfolders[chapterNumber].Path + "\\";
+            return FillImageList(chapterPath);
+        }
         public List<Image> GetVolumeFiles()
         {
             List<Image> list = new List<Image>();
@@ -78,11 +83,11 @@ namespace MangaUtils
         private List<Image> FillImageList(string path)
         {
             List<Image> list = new List<Image>();
-            // Files are ordered by extension first (all jpg, then png, then gif), so mixed formats
-            // in one folder are not read in name order.
+            // Files are sorted by name, so mixed formats in one folder are read in page order.
             List<string> Files = new List<string>(Directory.GetFiles(path, "*.jpg"));
             Files.AddRange(new List<string>(Directory.GetFiles(path, "*.png")));
             Files.AddRange(new List<string>(Directory.GetFiles(path, "*.gif")));
+            Files.Sort();
             foreach (string file in Files)
             {
                 Image img = new Image();
