@@ -2,7 +2,6 @@
 // registry serves. It holds only what Reader calls and shows the pages like an open book, one
 // sheet at a time, with no page-turn animation.
 using System;
-using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -28,6 +27,8 @@ namespace WPFMitsuControls
             var panel = new FrameworkElementFactory(typeof(UniformGrid));
             panel.SetValue(UniformGrid.RowsProperty, 1);
             panel.SetValue(UniformGrid.ColumnsProperty, 2);
+            // Reader adds every page before the window is shown, so the first sheet is laid out
+            // once the panel has loaded.
             panel.AddHandler(LoadedEvent, new RoutedEventHandler((sender, e) =>
             {
                 sheetPanel = (UniformGrid)sender;
@@ -45,12 +46,6 @@ namespace WPFMitsuControls
         public void AnimateToPreviousPage(bool fromTop, int duration)
         {
             CurrentSheetIndex = Math.Max(CurrentSheetIndex - 1, 0);
-            ShowSheet();
-        }
-
-        protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
-        {
-            base.OnItemsChanged(e);
             ShowSheet();
         }
 
