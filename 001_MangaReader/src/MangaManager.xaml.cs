@@ -131,9 +131,10 @@ namespace MangaReader
 
         private void LoadChanges()
         {
+            XmlReader reader = null;
             try
             {
-                XmlReader reader = XmlReader.Create("projects.xml");
+                reader = XmlReader.Create("projects.xml");
                 XmlSerializer xml = new XmlSerializer(typeof(MangaReaderState));
                 state = xml.Deserialize(reader) as MangaReaderState;
                 var newEntries = new List<Manga>();
@@ -159,16 +160,21 @@ namespace MangaReader
                     }
                     state.Projects = newEntries;
                 }
-                reader.Close();
             }
             catch(FileNotFoundException)
             {
-                // A missing file starts an empty list. Any other exception still propagates, after
-                // finally has set an empty state.
+                // A missing file starts an empty list.
                 state = null;
+            }
+            catch (Exception e)
+            {
+                // An unreadable file also starts an empty list, which replaces the file on closing.
+                MessageBox.Show("The saved projects could not be read, so the list starts empty:\r\n" + e.Message,
+                    "Error", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
             finally
             {
+                if (reader != null) reader.Close();
                 if (state == null) state = new MangaReaderState();
             }
         }
@@ -184,8 +190,8 @@ namespace MangaReader
             if (folderdialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // The first file in the chosen folder or anywhere below it becomes the cover. A
-                // folder with no files at all makes First throw.
-                var s = Directory.EnumerateFiles(folderdialog.SelectedPath, "*", SearchOption.AllDirectories).First();
+                // folder with no files at all has no cover and opens an empty book.
+                var s = Directory.EnumerateFiles(folderdialog.SelectedPath, "*", SearchOption.AllDirectories).FirstOrDefault();
                 // This entry is never added to state.Projects, so it is not saved.
                 reader = new Reader(new Manga(folderdialog.SelectedPath, "Temp", "", s));
                 if (!reader.IsReady) return;

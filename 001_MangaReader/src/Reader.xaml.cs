@@ -63,6 +63,7 @@ namespace MangaReader
                     }
                     else page.HorizontalAlignment = HorizontalAlignment.Right;
                     readerBook.Items.Add(page); // add page to book
+                    pageCount++;
 
                     // A page with no source still takes a slot in the book but does not count
                     // toward the size.
@@ -86,14 +87,13 @@ namespace MangaReader
                             if (height < cb.PixelHeight) height = cb.PixelHeight;
                         }
                     }
-                    pageCount++;
                 }
 
                 // apply size
+                if (height < 0) return; // no page was measured: the book keeps its default size
                 readerBook.Height = height;
                 // For portrait pages the book is two pages wide. For example, 800x1200 pages give
-                // a 1600x1200 book, while 1600x1000 pages keep a width of 1600. If no page was
-                // measured, both values stay -1.
+                // a 1600x1200 book, while 1600x1000 pages keep a width of 1600.
                 if (width <= height) readerBook.Width = width * 2; else readerBook.Width = width;
         }
         private void prevPageButton_Click(object sender, RoutedEventArgs e)
