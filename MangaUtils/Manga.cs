@@ -39,8 +39,8 @@ namespace MangaUtils
             {
                 for (int i = 0; i < SubfolderCount; i++)
                 {
-                    string volumePath = ProjectFolder.Subfolders[volumeNumber].Subfolders[i].Path + "\\";
-                    list.AddRange(FillImageList(volumePath));
+                    string chapterPath = ProjectFolder.Subfolders[volumeNumber].Subfolders[i].Path + "\\";
+                    list.AddRange(FillImageList(chapterPath));
 
                 }
             }
@@ -85,8 +85,8 @@ namespace MangaUtils
             List<Image> list = new List<Image>();
             // Files are sorted by name, so mixed formats in one folder are read in page order.
             List<string> Files = new List<string>(Directory.GetFiles(path, "*.jpg"));
-            Files.AddRange(new List<string>(Directory.GetFiles(path, "*.png")));
-            Files.AddRange(new List<string>(Directory.GetFiles(path, "*.gif")));
+            Files.AddRange(Directory.GetFiles(path, "*.png"));
+            Files.AddRange(Directory.GetFiles(path, "*.gif"));
             Files.Sort();
             foreach (string file in Files)
             {
@@ -164,20 +164,16 @@ namespace MangaUtils
             Subfolders = new List<Folder>();
             // Builds the whole folder tree at once; any unreadable directory makes the constructor
             // throw.
-            var folders = new List<string>(Directory.GetDirectories(path));
-            foreach (string folder in folders)
+            foreach (string folder in Directory.GetDirectories(path))
             {
-                Folder f = new Folder(folder);
-                Subfolders.Add(f);
+                Subfolders.Add(new Folder(folder));
             }
 
         }
         public override string ToString()
         {
             // Returns the last path segment; with no backslash the whole path is returned.
-            int temp = Path.LastIndexOf('\\');
-            string NameOFFolder = Path.Substring(temp + 1);
-            return NameOFFolder;
+            return Path.Substring(Path.LastIndexOf('\\') + 1);
         }
     }
 }
