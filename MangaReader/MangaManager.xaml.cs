@@ -191,9 +191,9 @@ namespace MangaReader
             {
                 // The first file in the chosen folder or anywhere below it becomes the cover. A
                 // folder with no files at all has no cover and opens an empty book.
-                var s = Directory.EnumerateFiles(folderdialog.SelectedPath, "*", SearchOption.AllDirectories).FirstOrDefault();
+                var coverPath = Directory.EnumerateFiles(folderdialog.SelectedPath, "*", SearchOption.AllDirectories).FirstOrDefault();
                 // This entry is never added to state.Projects, so it is not saved.
-                reader = new Reader(new Manga(folderdialog.SelectedPath, "Temp", "", s));
+                reader = new Reader(new Manga(folderdialog.SelectedPath, "Temp", "", coverPath));
                 if (!reader.IsReady) return;
                 Hide();
                 reader.ShowDialog();

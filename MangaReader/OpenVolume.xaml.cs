@@ -19,7 +19,7 @@ namespace MangaReader
             {
                 // Items are added in Subfolders order, so a combo index is also a Subfolders
                 // index. Reader relies on this through volComboBox.SelectedIndex.
-                volComboBox.Items.Add(item + "");
+                volComboBox.Items.Add(item.ToString());
             }
         }
 
@@ -29,7 +29,7 @@ namespace MangaReader
             chapComboBox.Items.Clear();
             foreach (var item in manga.ProjectFolder.Subfolders[volIndex].Subfolders)
             {
-                chapComboBox.Items.Add(item + "");
+                chapComboBox.Items.Add(item.ToString());
             }
             // "All chapters" goes last, so its index equals the number of chapters.
             chapComboBox.Items.Add("All chapters");

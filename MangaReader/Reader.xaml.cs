@@ -71,9 +71,8 @@ namespace MangaReader
 
                     // The book size is the largest pixel width and height over all pages. Only
                     // BitmapImage and CroppedBitmap sources are measured.
-                    if (img.Source as System.Windows.Media.Imaging.BitmapImage != null) // if this page isnt cropped
+                    if (img.Source is System.Windows.Media.Imaging.BitmapImage bi) // if this page isnt cropped
                     {
-                        System.Windows.Media.Imaging.BitmapImage bi = img.Source as System.Windows.Media.Imaging.BitmapImage; // get source
                         if (width < bi.PixelWidth) width = bi.PixelWidth; // if size of book less than source size increase book size
                         if (height < bi.PixelHeight) height = bi.PixelHeight;
                     }
